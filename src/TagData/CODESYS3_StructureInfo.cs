@@ -2,7 +2,7 @@ using System;
 using BradeVel.BaseClasses.EditDriver.Def;
 using BradeVel.BaseClasses.EditDriver.TagData;
 using System.Collections;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.CODESYS3Def;
+using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData
 {

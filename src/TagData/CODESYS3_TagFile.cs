@@ -3,7 +3,7 @@ using System.Collections;
 using BradeVel.BaseClasses.EditDriver.Def;
 using BradeVel.BaseClasses.EditDriver.TagData;
 using System.IO;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.CODESYS3Def;
+using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData
 {

@@ -4,7 +4,7 @@ using BradeVel.BaseClasses.EditDriver.TagData;
 using BradeVel.BaseClasses.EditDriver.TagData.Control.DataTypes;
 using BradeVel.BaseClasses.EditDriver.TagData.Control;
 using BradeVel.Drivers.CODESYS3.TagData.Controls.DataTypes;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.CODESYS3Def;
+using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData.Controls
 {
