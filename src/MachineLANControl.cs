@@ -428,11 +428,11 @@ namespace BradeVel.Drivers.CODESYS3
 
             if ((TempModel & ModelDWord) == 0)
             {
-                this._cbDWOrd.SelectedItem = (int)0;
+                this._cbDWOrd.SelectedIndex = 0;
             }
             else
             {
-                this._cbDWOrd.SelectedItem = (int)1;
+                this._cbDWOrd.SelectedIndex = 1;
             }
 
             this._InitModel = TempModel;

@@ -689,11 +689,11 @@ namespace BradeVel.Drivers.CODESYS3
 
                 if ((iModel & 0x0080) == 0)
                 {
-                    _cbDWOrd.SelectedItem = 0;
+                    _cbDWOrd.SelectedIndex = 0;
                 }
                 else
                 {
-                    _cbDWOrd.SelectedItem = 1;
+                    _cbDWOrd.SelectedIndex = 1;
                 }
 
 

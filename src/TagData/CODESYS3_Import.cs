@@ -1383,6 +1383,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                                         dataType.Name + "." + memberInfo.Name,
                                         CODESYS3Def.GetErrorMessage(CODESYS3Def.UINT_ERROR_CODE.ERR_DT_UNKNOWN));
                                     ((StructureInfo)dataType.SubInfo).MemberList.Remove(memberInfo);
+                                    missed = true;
                                 }
                             }
                         }

@@ -31,7 +31,13 @@ namespace BradeVel.BaseClasses.EditDriver
 
         public object this[string key]
         {
-            get { object value; return Values.TryGetValue(key, out value) ? value : null; }
+            get
+            {
+                // A device's model is the model of the node it belongs to, as the node panel saved it.
+                object value;
+                if (key == "dev,model" && !Values.ContainsKey(key)) key = "[node],model";
+                return Values.TryGetValue(key, out value) ? value : null;
+            }
             set
             {
                 // A number written in place of a model string is the panel's notice that the

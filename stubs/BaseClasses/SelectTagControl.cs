@@ -33,7 +33,7 @@ namespace BradeVel.BaseClasses.EditDriver
             _SelectedTagDataList = new ListBox { Name = "_SelectedTagDataList", HorizontalScrollbar = true, Enabled = false };
             _NewButton = new Button { Name = "_NewButton", Text = "New..." };
             _EditButton = new Button { Name = "_EditButton", Text = "Edit...", Enabled = false };
-            _UseTagData = new CheckBox { Name = "_UseTagData", Text = "Use tag data", Dock = DockStyle.Bottom, Height = 20 };
+            _UseTagData = new CheckBox { Name = "_UseTagData", Text = "In use", Location = new Point(494, 84), Size = new Size(88, 20) };
             _TagDataGroupBox.Controls.AddRange(new Control[] { _SelectedTagDataList, _NewButton, _EditButton, _UseTagData });
             Controls.Add(_TagDataGroupBox);
             _NewButton.Click += delegate(object sender, EventArgs e) { NewClick(sender, e); };
@@ -103,7 +103,8 @@ namespace BradeVel.BaseClasses.EditDriver
             _DrvTagData.Load(ref data, 0, (uint)data.Length);
             if (!_SkipChangeStatusInitialize || _LoadedTagData == null)
             {
-                _LoadedTagData = data;
+                // Kept as the driver tag data writes it, so an empty store compares equal too.
+                _LoadedTagData = _DrvTagData.Save();
             }
             _SkipChangeStatusInitialize = false;
 
@@ -139,7 +140,6 @@ namespace BradeVel.BaseClasses.EditDriver
         /// <summary>Drops the tag files that are neither selected nor used by an address.</summary>
         public void RemoveUnuseTagData()
         {
-            ushort selected = GetSelectedTagModel();
             foreach (TagFile file in _DrvTagData.TagFiles.ToArray())
             {
                 if (file.Name == SelectTagName) continue;

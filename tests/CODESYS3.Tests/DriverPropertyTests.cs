@@ -1,4 +1,4 @@
-using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using BradeVel.BaseClasses.EditDriver;
 using Xunit;
@@ -38,11 +38,15 @@ namespace BradeVel.Drivers.CODESYS3.Tests
             Assert.Contains("Retry: 3", summary);
         }
 
-        [Fact]
-        public void ModalHelperSeesTheMessageText()
+        [Theory]
+        [InlineData("MachineLANControl")]
+        [InlineData("MachineLANControlEnc")]
+        public void NodePanelsAreLaidOutFromTheirResources(string panelClass)
         {
-            var texts = Modal.Run(() => MessageBox.Show("hello there", "cap"));
-            Assert.Contains("hello there", texts[0]);
+            DriverControl panel = new Host().Open(panelClass);
+            ComboBox order = Host.Field<ComboBox>(panel, "_cbDWOrd");
+            Assert.Equal(new object[] { "High word first", "Low word first" }, order.Items.Cast<object>());
+            Assert.Equal("Node name/address", Host.Field<Label>(panel, "_lblNodeAddress").Text);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace BradeVel.BaseClasses.EditDriver.TagData
     public class TagDataType
     {
         /// <summary>
-        /// Type codes. 1 to 40 are base types (8, 9 and 10 the 16-bit ones), 41 and up the
+        /// Type codes. 1 to 40 are the IEC types (8, 9 and 10 the 16-bit ones), 41 and up the
         /// user-defined kinds.
         /// </summary>
         public enum TypeID : uint
@@ -89,6 +89,8 @@ namespace BradeVel.BaseClasses.EditDriver.TagData
             if (id != TypeID.UNKNOWN) return (uint)id;
             switch ((typeClass ?? "").ToUpperInvariant())
             {
+                case "STRING":
+                case "WSTRING": return (uint)TypeID.STRING;
                 case "DATEANDTIME": return (uint)TypeID.DATE_AND_TIME;
                 case "TIMEOFDAY": return (uint)TypeID.TIME_OF_DAY;
                 case "ENUM": return (uint)TypeID.ENUM;
@@ -101,9 +103,13 @@ namespace BradeVel.BaseClasses.EditDriver.TagData
             return 0;
         }
 
+        /// <summary>
+        /// True for the types of fixed size. Strings have a length of their own and are data
+        /// types of a tag file (their DataSize the length).
+        /// </summary>
         public static bool IsBaseDataType(TypeID id)
         {
-            return id != TypeID.UNKNOWN && id < TypeID.ENUM;
+            return id != TypeID.UNKNOWN && id < TypeID.ENUM && id != TypeID.STRING && id != TypeID.WSTRING;
         }
 
         /// <summary>The base type of that name (BIT, BOOL, INT ...), UNKNOWN for any other name.</summary>

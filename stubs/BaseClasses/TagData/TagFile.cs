@@ -205,8 +205,8 @@ namespace BradeVel.BaseClasses.EditDriver.TagData
             if (TagList == null) return 0;
             foreach (TagInfo info in TagList)
             {
-                int scopeIndex = GetScopeIndex(info.ScopeName);
-                if (scopeIndex >= 0) info.ScopeIndex = (ushort)scopeIndex;
+                // A scope that the file lacks (-1) gives an index past its scopes.
+                if (IsSuportScopeInfo) info.ScopeIndex = (ushort)GetScopeIndex(info.ScopeName);
                 uint code = TypeCodeOf(info.TypeName) == 0 ? 32u : IsValidTagInfo(info, OverWrite == OverWriteMode.OverWrite);
                 if (code == 0u)
                 {

@@ -120,6 +120,7 @@ namespace BradeVel.BaseClasses.EditDriver.TagData.Control.DataTypes
             _Grid.Columns.Add(new DGVNumericUpDownColumn { Name = "LowerBound", HeaderText = "Lower bound", Width = 150 });
             _Grid.Columns.Add(new DGVNumericUpDownColumn { Name = "UpperBound", HeaderText = "Upper bound", Width = 150 });
             _Grid.UserAddedRow += delegate { _Grid.AllowUserToAddRows = _Grid.Rows.Count <= _MaxDimension; };
+            _Grid.UserDeletedRow += delegate { _Grid.AllowUserToAddRows = true; };
             Controls.Add(_Grid);
         }
 
