@@ -31,7 +31,10 @@ namespace BradeVel.BaseClasses.EditDriver.TagData.Control.VirtualMode
             EndUpdate();
         }
 
-        /// <summary>True while there are selected items whose child rows are not selected.</summary>
+        /// <summary>
+        /// True when selecting a row should select its child rows too. The stand-in's rows are
+        /// flat (no row has child rows), so there is never a family to select.
+        /// </summary>
         public bool IsSelectFamilyItems
         {
             get { return false; }
