@@ -159,6 +159,8 @@ namespace BradeVel.BaseClasses.EditDriver.TagData
             {
                 foreach (TagDataType dataType in DataTypeList)
                 {
+                    // Members get their type codes before the driver compares them with an existing type's.
+                    foreach (TagInfo member in dataType.MemberList ?? new ArrayList()) member._Type = TypeCodeOf(member.TypeName);
                     uint code = AddTagDataType(dataType, AddrInfoList, OverWrite == OverWriteMode.OverWrite);
                     if (code == 0u)
                     {
