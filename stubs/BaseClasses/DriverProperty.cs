@@ -42,17 +42,10 @@ namespace BradeVel.BaseClasses.EditDriver
             {
                 // A number written in place of a model string is the panel's notice that the
                 // model stays and its tag data changed: the host keeps the model it has.
-                if (key.EndsWith(",model", StringComparison.Ordinal) && !(value is string) && Values.ContainsKey(key))
-                {
-                    TagDataChanged = true;
-                    return;
-                }
+                if (key.EndsWith(",model", StringComparison.Ordinal) && !(value is string) && Values.ContainsKey(key)) return;
                 Values[key] = value;
             }
         }
-
-        /// <summary>Set when a panel reported changed tag data for an unchanged model.</summary>
-        public bool TagDataChanged { get; private set; }
 
         /// <summary>Puts every key of the section (for example "[node],") back to its default.</summary>
         public void ResetToDefaults(string section)
