@@ -198,7 +198,7 @@ namespace BradeVel.Drivers.CODESYS3
                     String strMsg = strMan.GetString("ValidUserNamePasswordRequired");
 
                     MessageBox.Show(this.FindForm(), strMsg, this.ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                    this._txtBoxNodeAddress.Focus();
+                    this._txtBoxUser.Focus();
 
                     return uint.MaxValue;
                 }

@@ -502,7 +502,7 @@ namespace BradeVel.Drivers.CODESYS3
                     string Global_MSG_CODESYS3_VALID_ERROR11 = Global_Resource.GetString("ValidUserNamePasswordRequired");
 
                     MessageBox.Show(this.FindForm(), Global_MSG_CODESYS3_VALID_ERROR11, ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    _txtBoxNodeAddress.Focus();
+                    _SelectPWControl.textBoxName.Focus();
                     return 0xFFFFFFFF;
                 }
             }

@@ -153,11 +153,6 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                                 break;
                         }
                     }
-                    else
-                    {
-                        // The extra Read skips one more node after any non-element node.
-                        xmlReader.Read();
-                    }
                     _AnalyzeCounter.Increment();
                 }
             }
@@ -370,8 +365,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                             AddArrayDataType(xmlReader, DataTypeList);
                             break;
                         default:
-                            // Unknown elements inside the type list consume one extra node.
-                            xmlReader.Read();
+                            // Unknown elements inside the type list are passed over.
                             break;
                     }
                     _AnalyzeCounter.Increment();
@@ -563,7 +557,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                                     !DataTypeList.ContainsKey(pointerInfo.BaseTypeName))
                             {
                                 // to check eventually
-                                if (!MissingDataTypes.ContainsKey(pointerInfo.BaseTypeName))
+                                if (!MissingDataTypes.ContainsKey(dataType.Name))
                                     MissingDataTypes.Add(dataType.Name, dataType);
                                 return;
                             }
@@ -584,7 +578,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                                 !DataTypeList.ContainsKey(refInfo.BaseTypeName))
                             {
                                 // to check eventually
-                                if (!MissingDataTypes.ContainsKey(refInfo.BaseTypeName))
+                                if (!MissingDataTypes.ContainsKey(dataType.Name))
                                     MissingDataTypes.Add(dataType.Name, dataType);
                                 return;
                             }
@@ -705,9 +699,8 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                     TagInfo memberInfo = new TagInfo(true);
                     memberInfo.Name = elementAttributes["iecname"].ToString();
 
-                    // The alias lookup uses the structure's attributes, not the member's, so a
-                    // structure with an aliased type renames every member to the alias.
-                    memberInfo.Name = _AliasHandler.AddAlias(Attributes, memberInfo.Name);
+                    // The alias lookup uses the member's own attributes.
+                    memberInfo.Name = _AliasHandler.AddAlias(elementAttributes, memberInfo.Name);
 
                     memberInfo.TypeName = adjustTypeNameEx(elementAttributes["type"].ToString());
 
@@ -944,6 +937,15 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                             // "PLC$App$Main".
                             parentNode.Tag = (string)parentNode.Parent.Tag + "$" + parentNode.Text;
                         }
+                        // A self-closing scope has no end element, so it is left here as its end
+                        // element would leave it.
+                        if (xmlReader.IsEmptyElement)
+                        {
+                            if (parentNode.Parent != null)
+                                parentNode = parentNode.Parent;
+                            else
+                                parentNode.Tag = parentNode.Text = "";
+                        }
                         if (showDialog)
                         {
                             _importLog.AddLog(ImportLog.DataKind.Scope, LogList.LogKind.Warning,
@@ -971,8 +973,8 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                         _importLog.AddLog(ImportLog.DataKind.Tag, LogList.LogKind.Error,
                             CODESYS3Def.GetErrorMessage(CODESYS3Def.UINT_ERROR_CODE.ERR_ATTRIBUTES_MISSING), string.Empty);
                         // A tag with missing attributes ends the whole node list. Scopes collected
-                        // so far are not added to ScopeList.
-                        return;
+                        // so far are still added to ScopeList below.
+                        break;
                     }
 
                     //check tag name length.
@@ -1372,9 +1374,9 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                                 // structure can still be registered.
                                 memberInfo.TypeName = adjustTypeNameEx(_AliasHandler.GetAliasedDataType(memberInfo.TypeName));
                                 // support alias end
-                                if (MissingDataTypes.ContainsKey(memberInfo.TypeName))
+                                if (MissingDataTypes.ContainsKey(memberInfo.TypeName) || DataTypeList.ContainsKey(memberInfo.TypeName))
                                 {
-                                    // Still missed, continue
+                                    // Still missed, or known through the alias, continue
                                     missed = true;
                                 }
                                 else

@@ -54,14 +54,13 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                 }
 
                 // BIT2 Member name is already used
-                if (NameList.Contains(tagInfo.Name))
+                if (NameList.Contains(tagInfo.Name.ToUpper()))
                 {
                     error_member = tagInfo;
-                    // The duplicate check compares names with exact case, so names that differ
-                    // only in case both pass.
+                    // Names that differ only in case are the same name.
                     return 28u;
                 }
-                NameList.Add(tagInfo.Name);
+                NameList.Add(tagInfo.Name.ToUpper());
             }
 
             return 0u;

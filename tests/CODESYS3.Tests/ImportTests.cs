@@ -168,6 +168,28 @@ namespace BradeVel.Drivers.CODESYS3.Tests
         }
 
         [Fact]
+        public void UnknownElementsAndSelfClosingScopesLeaveWhatFollowsInPlace()
+        {
+            TagFile file = new CODESYS3_TagFile(true);
+            Import(file, "Layout.xml");
+            TagInfo tag = file.Tags.Cast<TagInfo>().Single();
+            Assert.Equal(new[] { "nA", "Application$GVL" }, new[] { tag.Name, tag.ScopeName });
+            Assert.Equal(new[] { "Application$GVL" }, file.ScopeInfos.Cast<ScopeInfo>().Select(s => s.Name));
+        }
+
+        [Fact]
+        public void TypesWaitingOnLaterTypesAndAliasesAreResolvedWithTheirMembers()
+        {
+            TagFile file = new CODESYS3_TagFile(true);
+            Import(file, "PendingTypes.xml");
+            Assert.Equal("ST_NODE", file.GetDataType("POINTER_TO_ST_NODE").SubInfo.BaseTypeName);
+            Assert.Equal("ST_NODE", file.GetDataType("ST_NODE_REF").SubInfo.BaseTypeName);
+            Assert.Equal("nA:INT,nSpeed:UINT", Members(file, "ST_NODE"));
+            Assert.Equal("nA:INT,nB:INT", Members(file, "ST_PAIR"));
+            Assert.Equal(new[] { "pNode", "rNode", "stPair" }, file.Tags.Cast<TagInfo>().Select(t => t.Name));
+        }
+
+        [Fact]
         public void InvalidIecNamesAreRefusedByTheTagFile()
         {
             TagFile file = new CODESYS3_TagFile(true);

@@ -47,7 +47,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData.Controls.VirtualMode
       if (CheckDispScopeControl())
       {
         SetScopeItem();
-        ExpandCmbBoxDropDownWidth(cmbShowFilter);
+        ExpandCmbBoxDropDownWidth(cmbScope);
       }
       else
       {
