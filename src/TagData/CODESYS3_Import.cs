@@ -944,7 +944,10 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                             if (parentNode.Parent != null)
                                 parentNode = parentNode.Parent;
                             else
-                                parentNode.Tag = parentNode.Text = "";
+                            {
+                                parentNode.Text = "";
+                                parentNode.Tag = parentNode.Text;
+                            }
                         }
                         if (showDialog)
                         {
