@@ -58,7 +58,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
         }
         protected override BaseSubDataType NewSubRangeInfoHelper()
         {
-            return new CODESYS3_SunRangeInfo(IsUseUnicodeString);
+            return new CODESYS3_SubRangeInfo(IsUseUnicodeString);
         }
         protected override TagDataType NewTagDataTypeHelper()
         {

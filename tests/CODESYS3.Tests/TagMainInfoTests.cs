@@ -222,7 +222,7 @@ namespace BradeVel.Drivers.CODESYS3.Tests
         public void UnsignedSubRangesRunFromZeroToTheTypesMaximum(DefTypeID id, string max)
         {
             decimal low, high;
-            CODESYS3_SunRangeInfo info = new CODESYS3_SunRangeInfo(false);
+            CODESYS3_SubRangeInfo info = new CODESYS3_SubRangeInfo(false);
             Assert.True(info.IsSupportSubrangeBaseDataType(id));
             Assert.True(info.GetRange(id, out low, out high));
             Assert.Equal(0m, low);

@@ -8,13 +8,13 @@ namespace BradeVel.Drivers.CODESYS3.TagData
     /// <summary>
     /// CODESYS3 Templeate File Driver：SubRange情報クラス
     /// </summary>
-    public class CODESYS3_SunRangeInfo : SubRangeInfo
+    public class CODESYS3_SubRangeInfo : SubRangeInfo
     {
         /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="UseUnicode">true=Unicode</param>
-        public CODESYS3_SunRangeInfo(
+        public CODESYS3_SubRangeInfo(
             bool UseUnicode
         )
             : base(UseUnicode)
