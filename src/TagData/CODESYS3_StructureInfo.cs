@@ -2,7 +2,6 @@ using System;
 using BradeVel.BaseClasses.EditDriver.Def;
 using BradeVel.BaseClasses.EditDriver.TagData;
 using System.Collections;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData
 {
@@ -47,7 +46,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
             foreach (TagInfo tagInfo in MemberList)
             {
                 // BIT1 Invalid name
-                if (!CODESYS3_RESOURCE.IsValidIECNames(tagInfo.Name, 255, CODESYS3Def.TagNameTypes.NAME_DATATYPE, IsUseUnicodeString))
+                if (!CODESYS3Def.IsValidIECNames(tagInfo.Name, 255, CODESYS3Def.TagNameTypes.NAME_DATATYPE, IsUseUnicodeString))
                 {
                     error_member = tagInfo;
                     return 29u;

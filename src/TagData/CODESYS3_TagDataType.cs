@@ -1,7 +1,6 @@
 // ドライバ API / Driver API
 using BradeVel.BaseClasses.EditDriver.TagData;
 using BradeVel.BaseClasses.EditDriver.Def;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData
 {

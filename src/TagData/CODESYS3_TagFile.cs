@@ -3,7 +3,6 @@ using System.Collections;
 using BradeVel.BaseClasses.EditDriver.Def;
 using BradeVel.BaseClasses.EditDriver.TagData;
 using System.IO;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData
 {
@@ -53,7 +52,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                 return 8u;
             }
             // BIT1 Invalid device / tag name
-            if (false == CODESYS3_RESOURCE.IsValidIECNames(info.Name, 255, CODESYS3Def.TagNameTypes.NAME_SCOPE, IsUseUnicodeString))
+            if (false == CODESYS3Def.IsValidIECNames(info.Name, 255, CODESYS3Def.TagNameTypes.NAME_SCOPE, IsUseUnicodeString))
             {
                 return 9u;
             }
@@ -76,7 +75,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                 return 8u;
             }
             // BIT1 Invalid device / Tag name
-            if (false == CODESYS3_RESOURCE.IsValidIECNames(info.Name, 255, CODESYS3Def.TagNameTypes.NAME_TAG, IsUseUnicodeString))
+            if (false == CODESYS3Def.IsValidIECNames(info.Name, 255, CODESYS3Def.TagNameTypes.NAME_TAG, IsUseUnicodeString))
             {
                 return 9u;
             }

@@ -4,7 +4,6 @@ using BradeVel.BaseClasses.EditDriver.TagData;
 using BradeVel.BaseClasses.EditDriver.TagData.Control.DataTypes;
 using BradeVel.BaseClasses.EditDriver.TagData.Control;
 using BradeVel.Drivers.CODESYS3.TagData.Controls.DataTypes;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData.Controls
 {

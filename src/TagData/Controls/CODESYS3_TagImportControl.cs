@@ -9,7 +9,6 @@ using BradeVel.BaseClasses.EditDriver.TagData;
 using BradeVel.BaseClasses.EditDriver;
 using System.Resources;
 using System.Reflection;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData.Controls
 {

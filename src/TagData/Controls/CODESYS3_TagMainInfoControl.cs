@@ -4,7 +4,6 @@ using BradeVel.BaseClasses.EditDriver.TagData;
 using BradeVel.BaseClasses.EditDriver.TagData.Form;
 using BradeVel.Drivers.CODESYS3.TagData.Form;
 using BradeVel.BaseClasses.EditDriver.TagData.Control.VirtualMode;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData.Controls
 {

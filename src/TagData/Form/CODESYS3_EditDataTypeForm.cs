@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using BradeVel.BaseClasses.EditDriver.TagData.Control;
 using BradeVel.Drivers.CODESYS3.TagData.Controls;
-using CODESYS3_RESOURCE = BradeVel.Drivers.CODESYS3.TagData.CODESYS3Def;
 
 namespace BradeVel.Drivers.CODESYS3.TagData.Form
 {
