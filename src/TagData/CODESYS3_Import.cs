@@ -30,7 +30,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
         Hashtable MissingDataTypes = new Hashtable();
         ArrayList TagsWithMissingDataType = new ArrayList();
 
-        #endregion Filed
+        #endregion Field
 
         #region Constructor
 
@@ -335,9 +335,9 @@ namespace BradeVel.Drivers.CODESYS3.TagData
         }
         protected virtual void AnalyzeDataTypes(XmlTagDataReader xmlReader, Hashtable DataTypeList)
         {
-            bool bSeem = true;
+            bool inProcessing = true;
 
-            while (bSeem && xmlReader.Read())
+            while (inProcessing && xmlReader.Read())
             {
                 if ((xmlReader.NodeType == XmlNodeType.EndElement) &&
                         String.Compare(xmlReader.Name, "typelist", true) == 0)
@@ -1011,7 +1011,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData
 
                     if (Attributes.ContainsKey("access"))
                     {
-                        string attack = Attributes["access"].ToString().ToLower();
+                        string access = Attributes["access"].ToString().ToLower();
                         /******** CODESYS3 Tag List Information   ********
                          * Read Write param.type = 0x00
                          * Read Only param.type = 0x40
@@ -1019,21 +1019,21 @@ namespace BradeVel.Drivers.CODESYS3.TagData
                          * Not accessible param.type = 0xc0
                         ****************************************************/
 
-                        switch (attack)
+                        switch (access)
                         {
                             // Unknown access values fall to the same 0x00 read-write value as
                             // "readwrite".
                             case "readwrite":
-                            default: tagInfo.SetInfo2(0x00); break;
-                            case "read": tagInfo.SetInfo2(0x40); break;
-                            case "write": tagInfo.SetInfo2(0x80); break;
-                            case "no": tagInfo.SetInfo2(0xc0); break;
+                            default: tagInfo.SetInfo2(CODESYS3Def.CODESYS3_TAG_ACCESS_BOTH); break;
+                            case "read": tagInfo.SetInfo2(CODESYS3Def.CODESYS3_TAG_ACCESS_READONLY); break;
+                            case "write": tagInfo.SetInfo2(CODESYS3Def.CODESYS3_TAG_ACCESS_WRITEONLY); break;
+                            case "no": tagInfo.SetInfo2(CODESYS3Def.CODESYS3_TAG_ACCESS_NONE); break;
                         }
                     }
                     else
                     {
                         // Default
-                        tagInfo.SetInfo2(0x0000);
+                        tagInfo.SetInfo2(CODESYS3Def.CODESYS3_TAG_ACCESS_BOTH);
                     }
                     if (DataTypeList.ContainsKey(tagInfo.TypeName))
                     {
@@ -1200,7 +1200,6 @@ namespace BradeVel.Drivers.CODESYS3.TagData
             if (xmlReader.Name.ToLower() == "typeuserdef")
             {
                 // if attribute"name" == enum...
-                string tmpTypeName = xmlReader.GetAttribute("name");
                 string typeclassKind = xmlReader.GetAttribute("typeclass");
                 if (typeclassKind != null && typeclassKind.Trim().ToUpper() == "ENUM")
                     return true;
@@ -1254,19 +1253,19 @@ namespace BradeVel.Drivers.CODESYS3.TagData
         private int VersionParser(string versionString)
         {
             string[] target = versionString.Split(new char[] { '.' });
-            int strInfo = 0;
+            int version = 0;
             for (int i = 0; i < target.Length && i < 4; i++)
             {
                 int item;
                 if (!int.TryParse(target[i], out item) || item > 256)
                     break;
-                strInfo |= item << (3 - i) * 8;
+                version |= item << (3 - i) * 8;
             }
             // An all-zero result, from an empty, unparseable or "0" version, falls back to
             // VERSION_DEFAULT so version comparisons still have a value.
-            if (strInfo == 0)
+            if (version == 0)
                 return VERSION_DEFAULT;
-            return strInfo;
+            return version;
 
         }
 
