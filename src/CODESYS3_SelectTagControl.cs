@@ -87,13 +87,12 @@ namespace BradeVel.Drivers.CODESYS3
             TagFile.Name  = this.CreateNewTagDataName(); // タグファイル名を付与
 
             // 新規作成時、対象モードを設定する
-            int newTagMode = this._InitModel;
-            ((TagData.CODESYS3_TagFile)TagFile).CODESYS3_SetInitModel(newTagMode);
+            ((TagData.CODESYS3_TagFile)TagFile).CODESYS3_SetInitModel(this._InitModel);
 
             using (TagMainInfoForm f = this.NewTagMainInfoForm())
             {
                 f.Initialize(this._DrvProp, this._DrvTagData, TagFile);
-                if (f.ShowDialog((System.Windows.Forms.Form)this.FindForm()) == System.Windows.Forms.DialogResult.OK)
+                if (f.ShowDialog(this.FindForm()) == System.Windows.Forms.DialogResult.OK)
                 {
                     // タグファイルを設定する
                     if (!this._DrvTagData.SetTagFile(TagFile))

@@ -148,7 +148,7 @@ namespace BradeVel.Drivers.CODESYS3
             {
                 // The double-word order bit is folded into the base so that candidate models carry
                 // the same 0x80 flag the saved model will carry.
-                ExtModel |= (ushort)0x80;
+                ExtModel |= 0x80;
             }
 
             // Tries models 1 to 32 above the base and returns the first one the tag control does

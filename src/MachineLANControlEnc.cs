@@ -154,7 +154,7 @@ namespace BradeVel.Drivers.CODESYS3
             EnableDisableGatewaySettings();
 
             // パスワードの最大長
-            _SelectPWControl.nPwMaxLength = 64;
+            _SelectPWControl.nPwMaxLength = (int)CODESYS3_PASSWORD_MAXLEN;
 
             // DWord順の選択肢
             ResourceManager Global_Resource = new ResourceManager(string.Format("{0}.String", this.GetType().Namespace), System.Reflection.Assembly.GetExecutingAssembly());
@@ -487,9 +487,9 @@ namespace BradeVel.Drivers.CODESYS3
                 {
                     ResourceManager Global_Resource = new ResourceManager(this.GetType().Namespace + ".String", System.Reflection.Assembly.GetExecutingAssembly());
 
-                    string Global_MSG_CODESYS3_VALID_ERROR05 = Global_Resource.GetString("ValidNodeNameAddressRequired");
+                    string strMsg = Global_Resource.GetString("ValidNodeNameAddressRequired");
 
-                    MessageBox.Show(this.FindForm(), Global_MSG_CODESYS3_VALID_ERROR05, ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(this.FindForm(), strMsg, ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     _txtBoxNodeAddress.Focus();
                     return 0xFFFFFFFF;
                 }
@@ -499,9 +499,9 @@ namespace BradeVel.Drivers.CODESYS3
                 {
                     ResourceManager Global_Resource = new ResourceManager(this.GetType().Namespace + ".String", System.Reflection.Assembly.GetExecutingAssembly());
 
-                    string Global_MSG_CODESYS3_VALID_ERROR11 = Global_Resource.GetString("ValidUserNamePasswordRequired");
+                    string strMsg = Global_Resource.GetString("ValidUserNamePasswordRequired");
 
-                    MessageBox.Show(this.FindForm(), Global_MSG_CODESYS3_VALID_ERROR11, ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(this.FindForm(), strMsg, ParentForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     _SelectPWControl.textBoxName.Focus();
                     return 0xFFFFFFFF;
                 }
@@ -583,7 +583,7 @@ namespace BradeVel.Drivers.CODESYS3
                 try
                 {
                     // A value that does not parse as a number is ignored here.
-                    ushort Model = ushort.Parse((string)m_api[string.Format("[node],{0}", "model")]);
+                    ushort.Parse((string)m_api[string.Format("[node],{0}", "model")]);
 
                 }
                 catch
@@ -615,9 +615,6 @@ namespace BradeVel.Drivers.CODESYS3
         {
             if (bSave)
             {
-                //Model作成
-                ushort oldModel = this.GetPlcModel();
-
                 //-- TAGが使用されているか --
                 if (_SelectTagControl.UseTagData == false)
                 {

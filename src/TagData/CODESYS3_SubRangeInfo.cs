@@ -66,21 +66,21 @@ namespace BradeVel.Drivers.CODESYS3.TagData
             {
                 case TypeID.Byte_:
                     MinLowRange = 0;
-                    MaxHighRange = (decimal)Byte.MaxValue;
+                    MaxHighRange = Byte.MaxValue;
                     break;
                 case TypeID.Word_:
                     MinLowRange = 0;
-                    MaxHighRange = (decimal)UInt16.MaxValue;
+                    MaxHighRange = UInt16.MaxValue;
                     break;
                 case TypeID.DWord_:
                     MinLowRange = 0;
-                    MaxHighRange = (decimal)UInt32.MaxValue;
+                    MaxHighRange = UInt32.MaxValue;
                     break;
                 case TypeID.LWord_:
                     MinLowRange = 0;
                     // Decimal holds UInt64.MaxValue (18446744073709551615) exactly, so LWord_
                     // keeps its full range.
-                    MaxHighRange = (decimal)UInt64.MaxValue;
+                    MaxHighRange = UInt64.MaxValue;
                     break;
                 default:
                     return base.GetRange(id, out MinLowRange, out MaxHighRange);

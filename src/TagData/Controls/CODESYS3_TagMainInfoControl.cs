@@ -130,7 +130,7 @@ namespace BradeVel.Drivers.CODESYS3.TagData.Controls
             // 編集対象の選択
             TreeListViewItem seItem = seItems[0];
             // 編集するものを持ってくる
-            TagDataType dt = _TagFile.GetDataType((string)seItem.SubItems[0].ToString());
+            TagDataType dt = _TagFile.GetDataType(seItem.SubItems[0].ToString());
 
             // データタイプ定義情報 編集フォーム／フォームファクトリ
             using (EditDataTypeForm edtForm = NewEditDataTypeForm())
